@@ -88,7 +88,7 @@ public class Scene
       SlingshotCamera = Make("SlingshotCamera", 0, 10).AddComponent<CinemachineVirtualCamera>();
       FollowCamera = Make("FollowCamera", 0, 0).AddComponent<CinemachineVirtualCamera>();
       Basket = Make("Basket", 12, 7).transform;
-      Add<GameManager>(manager, "LeftLimit", Make("LeftLimit", -1.5f, 0).transform, "RightLimit", Make("RightLimit", 1.5f, 0).transform,
+      Add<GameManager>(manager, "LeftLimit", Make("LeftLimit", -1.2f, 0).transform, "RightLimit", Make("RightLimit", 1.2f, 0).transform,
          "_scoreText", Score, "_finalScoreText", Final, "_thanksForPlaying", EndPanel, "_basket", Basket, "CMv", SlingshotCamera);
 
       var hook = Make("Hook", 0, 3, tag: "Player");

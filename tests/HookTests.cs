@@ -1,3 +1,4 @@
+using System.Linq;
 using Cinemachine;
 using Project.Scripts.Fish.Movement;
 using UnityEngine;
@@ -119,6 +120,20 @@ public class HookTests : GameTest
       var body = S.GoldFish.GetComponent<Rigidbody>();
       Until(() => body.useGravity, 3.1f);
       Near(S.Waypoint2.position, goldFish.position);
+   }
+
+   [Fact]
+   public void FishSwimBetweenTheLimitsUntilCaughtThenStayAtTheHook()
+   {
+      var fish = S.Fish[0].transform;
+      var xs = Enumerable.Range(0, 240).Select(_ => { Wait(1 / 60f); return fish.position.x; }).ToList();
+      Assert.InRange(xs.Min(), -1.2f, -1.1f);
+      Assert.InRange(xs.Max(), 1.1f, 1.2f);
+      Do("play");
+      Until(() => fish.parent == S.Hook.transform);
+      var atHook = fish.localPosition;
+      Wait(1);
+      Near(atHook, fish.localPosition, 0.001f);
    }
 
    [Fact]
