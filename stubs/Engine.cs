@@ -87,11 +87,7 @@ namespace UnityEngine
       // Awake and OnEnable on becoming active, OnDisable on becoming inactive, through the children.
       void Activate(bool on)
       {
-         foreach (var b in components.OfType<MonoBehaviour>().ToList())
-         {
-            if (on && !b.awoken) { b.awoken = true; b.Send("Awake"); }
-            b.Send(on ? "OnEnable" : "OnDisable");
-         }
+         foreach (var b in components.OfType<MonoBehaviour>().ToList()) Switch(b, on);
          foreach (var child in transform.children.ToList())
             if (child.gameObject.activeSelf) child.gameObject.Activate(on);
       }
@@ -102,13 +98,14 @@ namespace UnityEngine
       {
          component.gameObject = this;
          components.Add(component);
-         if (component is MonoBehaviour b && activeInHierarchy)
-         {
-            b.awoken = true;
-            b.Send("Awake");
-            b.Send("OnEnable");
-         }
+         if (component is MonoBehaviour b && activeInHierarchy) Switch(b, true);
          return component;
+      }
+
+      static void Switch(MonoBehaviour b, bool on)
+      {
+         if (on && !b.awoken) { b.awoken = true; b.Send("Awake"); }
+         b.Send(on ? "OnEnable" : "OnDisable");
       }
 
       public T GetComponent<T>() => components.Where(c => c.alive).OfType<T>().FirstOrDefault();

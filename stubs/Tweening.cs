@@ -92,13 +92,11 @@ namespace DG.Tweening
    {
       static Tween To(object target, float duration, Func<Action<float>> begin) => new Tween(target, duration, begin);
 
-      static Vector3 Lerp(Vector3 from, Vector3 to, float k) => from + (to - from) * k;
-
       public static Tween DOMove(this Transform t, Vector3 to, float duration) =>
-         To(t, duration, () => { var from = t.position; return k => t.position = Lerp(from, to, k); });
+         To(t, duration, () => { var from = t.position; return k => t.position = Vector3.LerpUnclamped(from, to, k); });
 
       public static Tween DOScale(this Transform t, Vector3 to, float duration) =>
-         To(t, duration, () => { var from = t.localScale; return k => t.localScale = Lerp(from, to, k); });
+         To(t, duration, () => { var from = t.localScale; return k => t.localScale = Vector3.LerpUnclamped(from, to, k); });
 
       /// <summary>Arcs of jumpPower height, numJumps of them, ending on the target.</summary>
       public static Tween DOJump(this Transform t, Vector3 to, float jumpPower, int numJumps, float duration) =>
@@ -111,7 +109,7 @@ namespace DG.Tweening
          To(target, duration, () =>
          {
             var from = get();
-            return k => set(Lerp(from, to, k) + Vector3.up * power * Mathf.Abs(Mathf.Sin(k * Mathf.PI * jumps)));
+            return k => set(Vector3.LerpUnclamped(from, to, k) + Vector3.up * power * Mathf.Abs(Mathf.Sin(k * Mathf.PI * jumps)));
          });
 
       public static Tween DORotate(this Transform t, Vector3 to, float duration) => Rotate(t, () => t.rotation, q => t.rotation = q, to, duration);
