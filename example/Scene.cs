@@ -97,10 +97,10 @@ public class Scene
       Box(hook, 1, 1, false, 1);
       HookPoint = Make("HookPoint", 0, 2.5f, hook.transform).transform;
       HookModel = Make("HookModel", 0, 3, hook.transform).transform;
-      Add<NetController>(hook, "Hook", HookPoint, "HookOBJ", HookModel);
+      Add<NetController>(hook, "Hook", HookPoint, "HookOBJ", HookModel, "netForceFactor", 180f);
       hook.AddComponent<CinemachineImpulseSource>();
       Add<CollisionDetector>(hook, "CMv", FollowCamera, "ripplePs", Particles("Ripple", hook.transform),
-         "reel", Sound(Make("Reel", 0, 3, hook.transform), "reel"), "upForceFactor", 10f, "StopTimerAfterCollision", 0.2f);
+         "reel", Sound(Make("Reel", 0, 3, hook.transform), "reel"), "upForceFactor", 1500f, "StopTimerAfterCollision", 0.8f);
 
       MenuGroup = Make("Menu", 0, 0).AddComponent<CanvasGroup>();
       GamePanel = Make("GamePanel", 0, 0).AddComponent<CanvasGroup>();

@@ -84,8 +84,8 @@ public class CollisionDetector : MonoBehaviour
             {
                reel.Play();
                playingReel = true;
+               StartCoroutine(nameof(StopAfterCollision), StopTimerAfterCollision);
             }
-            StartCoroutine(nameof(StopAfterCollision), StopTimerAfterCollision);
             CinemachineTransposer temp = CMv.GetCinemachineComponent<CinemachineTransposer>();
             // StartCoroutine runs StopAfterCollision up to its first yield at once, so
             // canChangeCamera is already true on this first ascending frame.

@@ -45,7 +45,7 @@ public class FishGetter : MonoBehaviour
             _netController = other.GetComponent<NetController>();
             _state = FishStates.CATCHED;
             transform.position = fishTransform.position;
-            transform.rotation = new Quaternion(transform.rotation.x, transform.rotation.y, 0, 0);
+            transform.rotation = Quaternion.Euler(transform.eulerAngles.x, transform.eulerAngles.y, 0);
             // Parenting makes the fish move with the player's hook.
             transform.SetParent(other.transform);
          }

@@ -167,12 +167,14 @@ namespace UnityEngine
 
    public static class Time
    {
-      public static float time => Engine.frame / 60f;
-      public static float deltaTime => 1 / 60f;
+      /// <summary>Each frame's length; the loop runs at 60 frames a second unless it is set.</summary>
+      public static float captureDeltaTime = 1 / 60f;
+      public static float time => Engine.frame * captureDeltaTime;
+      public static float deltaTime => captureDeltaTime;
       public static float fixedDeltaTime => 0.02f;
    }
 
-   /// <summary>The host's loop: frames of 1/60 s, physics steps of Time.fixedDeltaTime.</summary>
+   /// <summary>The host's loop: frames of Time.captureDeltaTime, physics steps of Time.fixedDeltaTime.</summary>
    public static class Engine
    {
       internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -188,7 +190,7 @@ namespace UnityEngine
 
       public static void Run(float seconds)
       {
-         for (var end = frame + (int)Math.Round(seconds * 60); frame < end && !Application.quitting;)
+         for (var end = frame + (int)Math.Round(seconds / Time.deltaTime); frame < end && !Application.quitting;)
          {
             frame++;
             foreach (var b in Live<MonoBehaviour>().Where(b => !b.started)) { b.started = true; b.Send("Start"); }
@@ -230,6 +232,7 @@ namespace UnityEngine
          DG.Tweening.DOTween.tweens.Clear();
          Physics.touching.Clear();
          frame = steps = 0;
+         Time.captureDeltaTime = 1 / 60f;
          Application.quitting = false;
          Random.generator = new System.Random(1);
       }

@@ -17,6 +17,10 @@ public class HookTests : GameTest
       Assert.False(S.Hook.useGravity);
       Assert.True(Reel.isPlaying);
       Until(() => S.Hook.velocity.y > 0);
+      // One push turns the hook, and it rises at a steady speed.
+      var rising = S.Hook.velocity.y;
+      Wait(0.2f);
+      Assert.Equal(rising, S.Hook.velocity.y);
       Until(() => Heard("particles: Ripple") == 1);
       Assert.False(Reel.isPlaying);
       Assert.InRange(S.FollowCamera.GetCinemachineComponent<CinemachineTransposer>().m_FollowOffset.y, 0.5f, 3);
@@ -40,6 +44,7 @@ public class HookTests : GameTest
    {
       Do("play", "wait 0.2", "move 1 0", "wait 1");
       Assert.True(S.Hook.position.x > 1);
+      var speed = S.Hook.velocity.x;
       Turned(new Vector3(90, 0, 60), S.HookModel.localRotation);
       Do("move -1 0", "wait 1");
       Turned(new Vector3(90, 0, 120), S.HookModel.localRotation);
@@ -48,6 +53,11 @@ public class HookTests : GameTest
       Wait(1);
       Assert.Equal(sideways, S.Hook.velocity.x);
       Turned(new Vector3(90, 0, 90), S.HookModel.localRotation);
+      // The same input pushes as hard at twice the frame rate.
+      var faster = Scene.Build();
+      Time.captureDeltaTime = 1 / 120f;
+      foreach (var command in new[] { "play", "wait 0.2", "move 1 0", "wait 1" }) faster.Command(command);
+      Assert.Equal(speed, faster.Hook.velocity.x, 1f);
    }
 
    [Fact]
@@ -72,7 +82,8 @@ public class HookTests : GameTest
    {
       Do("play");
       Until(() => Heard("particles: Ripple") == 1);
-      Wait(1 / 60f);
+      // The fish hang below the hook and reach the goal a few frames after it.
+      Wait(0.05f);
       foreach (var fish in S.Fish)
       {
          Assert.Null(fish.transform.parent);
@@ -89,6 +100,11 @@ public class HookTests : GameTest
       for (var i = 1; i < 3; i++) Near(S.Basket.position, S.Fish[i].transform.position, 1.8f);
       Wait(3);
       Near(S.Basket.position, S.Fish[2].transform.position, 1.8f);
+      // A delivered fish that touches the net again is not caught again.
+      S.Hook.position = S.FirePoint.position;
+      Wait(0.1f);
+      Assert.Null(S.Fish[0].transform.parent);
+      Assert.Equal(1, Heard("Fish1 plays pop"));
    }
 
    [Fact]
@@ -108,8 +124,11 @@ public class HookTests : GameTest
    {
       Do("play");
       var goldFish = S.GoldFish.transform;
+      goldFish.rotation = Quaternion.Euler(0, 40, 0);
       Until(() => goldFish.parent == S.Hook.transform);
       Near(S.FishPoint.position, goldFish.position);
+      // The catch keeps the fish's turn about x and y.
+      Assert.InRange(goldFish.eulerAngles.y, 30, 40);
       Do("move 0.01 0", "wait 0.6");
       Turned(new Vector3(0, 0, -30), goldFish.rotation);
       Do("move -0.01 0", "wait 0.6");

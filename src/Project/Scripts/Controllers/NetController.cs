@@ -33,8 +33,7 @@ namespace Project.Scripts.Controllers
         }
         private void OnEnable()
         {
-            // Handlers are added on each enable and never removed in OnDisable, so repeated
-            // enabling subscribes them again.
+            // Handlers are added on each enable and removed in OnDisable, so each is subscribed once.
             _inputController.Player.Movement.performed += GetInputDirection;
             _inputController.Player.Movement.canceled += StopMovement;
             _inputController.Player.Movement.Enable();
@@ -42,6 +41,8 @@ namespace Project.Scripts.Controllers
 
         private void OnDisable()
         {
+            _inputController.Player.Movement.performed -= GetInputDirection;
+            _inputController.Player.Movement.canceled -= StopMovement;
             _inputController.Player.Movement.Disable();
         }
 
@@ -56,9 +57,9 @@ namespace Project.Scripts.Controllers
 
         void Move()
         {
-           // Impulse force is applied once per rendered frame, so the push scales with frame rate,
-           // not physics steps.
-           _rb.AddForce(new Vector3(_inputDirection.x,0,0)*netForceFactor,ForceMode.Impulse);
+           // The impulse is applied once per rendered frame and scaled by the frame's time, so the
+           // push per second is the same at any frame rate.
+           _rb.AddForce(new Vector3(_inputDirection.x,0,0)*netForceFactor*Time.deltaTime,ForceMode.Impulse);
 
         }
         private void StopMovement(UnityEngine.InputSystem.InputAction.CallbackContext obj)

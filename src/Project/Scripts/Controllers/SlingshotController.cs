@@ -61,7 +61,12 @@ namespace Project.Scripts.Controllers
 
         private void OnDisable()
         {
+            _inputController.Player.Movement.performed -= ChangeDirection;
+            _inputController.Player.Movement.canceled -= ChangeDirection;
             _inputController.Player.Movement.Disable();
+
+            _inputController.Player.Charge.performed -= StartCharge;
+            _inputController.Player.Charge.canceled -= Shoot;
             _inputController.Player.Charge.Disable();
         }
 

@@ -47,9 +47,9 @@ namespace Project.Scripts.Fish
         /// </summary>
         private void OnTriggerEnter(Collider other)
         {
-            // Catches only while not already caught; the goal check below runs on the same
-            // trigger.
-            if (_state != FishStates.CATCHED)
+            // Catches only a free fish, never one already caught or delivered; the goal check below
+            // runs on the same trigger.
+            if (_state == FishStates.FREE)
             {
                 if (other.TryGetComponent(out NetController netController))
                 {
@@ -74,10 +74,10 @@ namespace Project.Scripts.Fish
                 }
             }
 
-            if (_state != FishStates.FREE && other.CompareTag("Goal"))
+            if (_state == FishStates.CATCHED && other.CompareTag("Goal"))
             {
-                // FREE again means a later hook contact can catch this fish once more.
-                _state = FishStates.FREE;
+                // DONE means a later hook or goal contact leaves this fish alone.
+                _state = FishStates.DONE;
                 transform.DORotate(new Vector3(0, 0, -50), 3);
                 // A solid collider lets the fish rest in the basket instead of passing through.
                 GetComponentInChildren<Collider>().isTrigger = false;
