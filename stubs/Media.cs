@@ -20,7 +20,7 @@ namespace UnityEngine
       public void Play()
       {
          isPlaying = true;
-         Console.WriteLine($"sound: {gameObject.name} plays {clip?.name}");
+         PlayOneShot(clip);
       }
 
       public void Pause() => isPlaying = false;
