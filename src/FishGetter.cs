@@ -57,7 +57,7 @@ public class FishGetter : MonoBehaviour
          _rb.isKinematic = false;
          // Jumps to waypoin2 over 3 s; gravity is turned on only on landing so it doesn't pull
          // against the jump.
-         _rb.DOJump(waypoin2.position, 1f, 1, 3f).OnComplete((() => _rb.useGravity = true));
+         _rb.DOJump(waypoin2.position, 1f, 1, 3f).OnComplete(() => _rb.useGravity = true);
          bc.isTrigger = false;
          _state = FishStates.FREE;
       }

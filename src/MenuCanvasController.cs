@@ -31,7 +31,7 @@ public class MenuCanvasController : MonoBehaviour
     public void PlayButton()
     {
         // The menu fades over 1.5 s, and the play theme swaps in only once that fade completes.
-        GetComponent<CanvasGroup>().DOFade(0, 1.5f).OnComplete((GoToPlayScene));
+        GetComponent<CanvasGroup>().DOFade(0, 1.5f).OnComplete(GoToPlayScene);
         themeSource.DOFade(0, 1.5f);
         _game.DOFade(1, 1);
         // Making the hook non-kinematic lets it start falling as soon as play is pressed.

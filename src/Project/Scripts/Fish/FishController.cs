@@ -67,7 +67,7 @@ namespace Project.Scripts.Fish
                     transform.position = netController.Hook.position + new Vector3(Random.Range(-0.5f,0.5f), Random.Range(-0.3f,0.3f), 0);
                     // _canRotate stays false until the fish is turned upright, so input tilts
                     // don't fight this tween.
-                    transform.DORotate(new Vector3(0, 0, 90), 0.3f).OnComplete((() => _canRotate = true));
+                    transform.DORotate(new Vector3(0, 0, 90), 0.3f).OnComplete(() => _canRotate = true);
                     transform.SetParent(other.transform);
                     // Queues the fish in the manager for later launches from the slingshot.
                     _gameManager.CatchFish(gameObject);
@@ -88,7 +88,7 @@ namespace Project.Scripts.Fish
                 // Arcs 4 to 10 units high over 1.5 to 3 s, and velocity is cleared on landing so
                 // the fish doesn't drift.
                 transform.DOJump(pos, Random.Range(4f,10f), 1, Random.Range(1.5f, 3))
-                    .OnComplete((() => { _rb.velocity = Vector3.zero; })).SetEase(_jumpCurve);
+                    .OnComplete(() => { _rb.velocity = Vector3.zero; }).SetEase(_jumpCurve);
                 // Only the first released fish actually triggers the slingshot handoff.
                 _gameManager.FishFree();
             }
@@ -108,7 +108,6 @@ namespace Project.Scripts.Fish
         /// </summary>
         private void AddTorqueToFish()
         {
-            var tempRot = transform.rotation;
             if (_netController.GetInputDirection().x > 0)
             {
                 transform.DOLocalRotate(new Vector3(0, 0, 60), 0.5f);
