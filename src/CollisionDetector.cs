@@ -86,16 +86,16 @@ public class CollisionDetector : MonoBehaviour
                playingReel = true;
                StartCoroutine(nameof(StopAfterCollision), StopTimerAfterCollision);
             }
-            CinemachineTransposer temp = CMv.GetCinemachineComponent<CinemachineTransposer>();
+            CinemachineTransposer transposer = CMv.GetCinemachineComponent<CinemachineTransposer>();
             // StartCoroutine runs StopAfterCollision up to its first yield at once, so
             // canChangeCamera is already true on this first ascending frame.
             if (timeElapsed < lerpDuration && canChangeCamera)
             {
                // Lerping from the current offset rather than a fixed start eases the camera toward
                // a height of 3; it stops after 8 s of ascending frames.
-               valueToLerp = Mathf.Lerp(temp.m_FollowOffset.y, endValue, timeElapsed / lerpDuration);
+               valueToLerp = Mathf.Lerp(transposer.m_FollowOffset.y, endValue, timeElapsed / lerpDuration);
                timeElapsed += Time.deltaTime;
-               temp.m_FollowOffset = new Vector3(temp.m_FollowOffset.x, valueToLerp, temp.m_FollowOffset.z);
+               transposer.m_FollowOffset = new Vector3(transposer.m_FollowOffset.x, valueToLerp, transposer.m_FollowOffset.z);
             }
          }
             break;

@@ -161,9 +161,9 @@ public class RopeControllerRealisticNoSpring : MonoBehaviour
 
     private void DisplayRope()
     {
-        float ropeWith = 0.2f;
-        lineRenderer.startWidth = ropeWith;
-        lineRenderer.endWidth = ropeWith;
+        float ropeWidth = 0.2f;
+        lineRenderer.startWidth = ropeWidth;
+        lineRenderer.endWidth = ropeWidth;
 
         Vector3[] ropePositions = new Vector3[allRopeSections.Count];
         for (int i = 0; i < allRopeSections.Count; i++)

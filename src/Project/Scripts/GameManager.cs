@@ -121,9 +121,9 @@ namespace Project.Scripts
                 return null;
             }
 
-            GameObject temp = _fishes[0];
+            GameObject fish = _fishes[0];
             _fishes.RemoveAt(0);
-            return temp;
+            return fish;
         }
 
         public void AddPoints(int points)

@@ -108,29 +108,28 @@ namespace Project.Scripts.Controllers
             // This keeps the aim within plus or minus the clamp, which is 0.75 by default, and x
             // stays at 1.
             _shotDirection.y = Mathf.Clamp(_shotDirection.y, -_directionClamp, _directionClamp);
-            var transform1 = _fish.transform;
-            var fishPos = transform1.position;
-            var rotateX = Mathf.Lerp(_firePoint.position.x, _maxChargedPoint.position.x, _sliderUI.value);
+            var fishTransform = _fish.transform;
+            var fishPos = fishTransform.position;
+            var fishX = Mathf.Lerp(_firePoint.position.x, _maxChargedPoint.position.x, _sliderUI.value);
             // The height offset grows with the charge, so an uncharged fish sits at the fire point
             // whatever the aim.
             var heightOffset = Mathf.Lerp(0, _shotDirection.y, _sliderUI.value);
-            transform1.position =
-                new Vector3(rotateX, _firePoint.position.y-heightOffset, fishPos.z);
-            transform1.LookAt(_firePoint.position + (Vector3)_shotDirection);
+            fishTransform.position =
+                new Vector3(fishX, _firePoint.position.y-heightOffset, fishPos.z);
+            fishTransform.LookAt(_firePoint.position + (Vector3)_shotDirection);
             // This maps the LookAt result onto the Z axis so that the fish tilts within the 2D
             // plane; the Y rotation is always zeroed.
-            transform1.eulerAngles = new Vector3(transform1.eulerAngles.z,0,-transform1.eulerAngles.x);
+            fishTransform.eulerAngles = new Vector3(fishTransform.eulerAngles.z,0,-fishTransform.eulerAngles.x);
             
 
         }
         
         private void Charge()
         {
-            var alpha = _alpha;
             // Reversing the sign whenever alpha reaches 0 or 1 makes the meter swing back and
             // forth; with a multiplier of 5 and a mass of 1, alpha crosses the full range in 0.2
             // seconds.
-            if(alpha >= 1 || alpha <= 0)
+            if(_alpha >= 1 || _alpha <= 0)
                 _multiplier = -_multiplier;
             // The swing speed is divided by the fish's mass, so a heavier fish moves the meter
             // more slowly; a mass of zero would make this infinite.
