@@ -10,8 +10,8 @@ namespace Project.Scripts
     {
         private Vector3 _initialPos;
         [SerializeField] private Transform _spawnPoint;
-        Tween tween;
-        Tween tween2;
+        Tween moveTween;
+        Tween punchTween;
 
         [SerializeField] private ParticleSystem PS;
 
@@ -34,7 +34,7 @@ namespace Project.Scripts
         private void Move()
         {
             // Slides 5 units along x from the start position and back, 1 s per leg, forever.
-            tween = transform.DOMove(_initialPos + new Vector3(5, 0, 0), 1).SetLoops(-1, LoopType.Yoyo)
+            moveTween = transform.DOMove(_initialPos + new Vector3(5, 0, 0), 1).SetLoops(-1, LoopType.Yoyo)
                 .SetEase(Ease.InOutCubic);
         }
 
@@ -46,33 +46,33 @@ namespace Project.Scripts
                 GetComponent<AudioSource>().PlayOneShot(score);
                 // Prefab and points are copied now because the fish is destroyed before the
                 // coroutine uses them 0.8 s later.
-                GameObject temp = fishController.SanmiPrefab;
-                int tempPoints = fishController.Points;
+                GameObject sanmiPrefab = fishController.SanmiPrefab;
+                int points = fishController.Points;
                 PS.Play();
                 Destroy(fishController.gameObject);
                 // The target stays still during the hit and resumes once the spawned prefab's jump
                 // completes.
-                tween.Pause();
-                StartCoroutine(SpawnSanmi(temp, tempPoints));
+                moveTween.Pause();
+                StartCoroutine(SpawnSanmi(sanmiPrefab, points));
             }
         }
 
-        IEnumerator SpawnSanmi(GameObject SanmiPrefab, int Points)
+        IEnumerator SpawnSanmi(GameObject sanmiPrefab, int points)
         {
-            if (tween2 == null || !tween2.IsPlaying())
+            if (punchTween == null || !punchTween.IsPlaying())
             {
-                tween2 = transform.DOPunchScale(new Vector3(.5f, .5f, .5f), 0.8f, 3, 1);
+                punchTween = transform.DOPunchScale(new Vector3(.5f, .5f, .5f), 0.8f, 3, 1);
                 transform.DOPunchRotation(new Vector3(.7f, .7f, .7f), 0.8f, 3, 1);
             }
 
             Impulse.GenerateImpulse();
             yield return new WaitForSeconds(0.8f);
-            var temp = Instantiate(SanmiPrefab, _spawnPoint.position, Quaternion.identity)
+            Instantiate(sanmiPrefab, _spawnPoint.position, Quaternion.identity)
                 .transform.DOJump(_spawnPoint.position + new Vector3(0, 0.7f, -4), 1f, 1, .5f)
-                .OnComplete(() => tween.Play());
+                .OnComplete(() => moveTween.Play());
 
             // Points are added after the 0.8 s delay, not at the moment of the hit.
-            GameManager.Instance.AddPoints(Points);
+            GameManager.Instance.AddPoints(points);
         }
     }
 }

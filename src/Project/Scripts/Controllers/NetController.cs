@@ -34,19 +34,19 @@ namespace Project.Scripts.Controllers
         private void OnEnable()
         {
             // Handlers are added on each enable and removed in OnDisable, so each is subscribed once.
-            _inputController.Player.Movement.performed += GetInputDirection;
+            _inputController.Player.Movement.performed += SetInputDirection;
             _inputController.Player.Movement.canceled += StopMovement;
             _inputController.Player.Movement.Enable();
         }
 
         private void OnDisable()
         {
-            _inputController.Player.Movement.performed -= GetInputDirection;
+            _inputController.Player.Movement.performed -= SetInputDirection;
             _inputController.Player.Movement.canceled -= StopMovement;
             _inputController.Player.Movement.Disable();
         }
 
-        private void GetInputDirection(UnityEngine.InputSystem.InputAction.CallbackContext obj)
+        private void SetInputDirection(UnityEngine.InputSystem.InputAction.CallbackContext obj)
         {
             // Movement starts only after a performed callback; canceled clears both the flag and
             // the direction.
